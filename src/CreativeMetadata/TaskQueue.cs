@@ -1,0 +1,6 @@
+namespace Bratevik.WebApi.CreativeMetadata
+{
+    public class TaskQueue
+    {
+    }
+}

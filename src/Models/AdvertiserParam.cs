@@ -1,0 +1,7 @@
+namespace Bratevik.WebApi.Models
+{
+    public class AdvertiserParam : Param
+    {
+        public string SearchTerm { get; set; }
+    } 
+}

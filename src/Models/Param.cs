@@ -1,0 +1,7 @@
+namespace Bratevik.WebApi.Models
+{
+    public class Param
+    {
+        public string ApiKey { get; set; }
+    }
+}

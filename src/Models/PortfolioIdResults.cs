@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+using System.Web;
+
+namespace Bratevik.WebApi.Models
+{
+    [DataContract]
+    [Serializable]
+    public class PortfolioIdResults
+    {
+        [DataMember(Name = "Count")]
+        public int Count { get; set; }
+        [DataMember(Name = "Results")]
+        public List<string> CreativeRefs { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Bratevik.WebApi.Models
+{
+    public class ProductParam
+    {
+        public string Name { get; set; }
+    }
+}
