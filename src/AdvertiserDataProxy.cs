@@ -1,5 +1,4 @@
 using Bratevik.WebApi.Helpers;
-using Bratevik.WebApi.Mappers;
 using Bratevik.WebApi.Proxies;
 using HtmlAgilityPack;
 using Newtonsoft.Json;

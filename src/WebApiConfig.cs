@@ -11,6 +11,8 @@ namespace Bratevik.WebApi
             config.Formatters.Remove(config.Formatters.XmlFormatter);
             config.Formatters.Remove(config.Formatters.JsonFormatter);
 
+            config.Formatters.Add(new JsonFormatter());
+
             // Cipher Media Formatter
             config.Formatters.Add(new CipherMediaFormatter());
 

@@ -28,6 +28,11 @@ namespace Bratevik.WebApi.Enums
         /// <summary>
         /// Tracking and spend Creatives
         /// </summary>
-        CreativeTrackingAndSpend
+        CreativeTrackingAndSpend,
+
+        /// <summary>
+        /// Normal search
+        /// </summary>
+        Normal
     }
 }

@@ -1,5 +1,4 @@
 using Bratevik.Resources.Settings;
-using Bratevik.WebApi.Exceptions;
 using Bratevik.WebApi.Lib;
 using Bratevik.WebApi.Models;
 using System.Net.Http;

@@ -1,4 +1,3 @@
-using Bratevik.WebApi.Business;
 using Bratevik.WebApi.DAL;
 using Bratevik.WebApi.Enums;
 using Bratevik.WebApi.Models;

@@ -41,7 +41,7 @@ namespace Bratevik.WebApi.Helpers
         /// </summary>
         /// <param name="text"></param>
         /// <returns></returns>
-        public static string RemoveInvalidXmlChars(string text)
+        public static string RemoveInvalidXmlChars(this string text)
         {
             if (text != null)
             {

@@ -6,7 +6,6 @@ using System.Web;
 namespace Bratevik.WebApi.Models
 {
     [Serializable]
-    [DataContract]
     public class CreativeMetaData
     {
         public string CreativeReference { get; set; }

@@ -7,7 +7,6 @@ using System.Web;
 
 namespace Bratevik.WebApi.Models
 {
-    [DataContract]
     [Serializable]
     public class CreativeOccurrenceMetaData
     {

@@ -14,10 +14,10 @@ namespace Bratevik.WebApi.Models
             Publications = new List<string>();
         }
 
-        [IgnoreDataMember]
+        [DataMember]
         public string Media { get; set; }
 
-        [IgnoreDataMember]
+        [DataMember]
         public List<string> Publications { get; set; }
 
         public override string ToString()

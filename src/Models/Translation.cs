@@ -3,7 +3,6 @@ using System.Web;
 
 namespace Bratevik.WebApi.Models
 {
-    [DataContract]
     public class Translation
     {
         public string Title { get; set; }

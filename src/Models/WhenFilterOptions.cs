@@ -10,9 +10,13 @@ namespace Bratevik.WebApi.Models
     [DataContract]
     public class WhenFilterOptions
     {
+        [DataMember]
         public WhenFilterType FilterType { get; set; }
+        [DataMember]
         public WhenDateRange DateRange { get; set; }
+        [DataMember(Name = "EndDate")]
         DateTime? _endDate { get; set; }
+        [DataMember(Name = "StartDate")]
         DateTime _startDate{ get; set; }
         
         [IgnoreDataMember]
@@ -38,9 +42,13 @@ namespace Bratevik.WebApi.Models
                 }
             }
         }
+        [DataMember]
         public bool IsRelative { get; set; }
+        [DataMember]
         public DateTime CreationDate { get; set; }
+        [DataMember]
         public int? OrderId { get; set; }
+        [DataMember]
         public bool IsSpendOptionSelection { get; set; }
 
         public WhenFilterOptions()

@@ -78,7 +78,7 @@ namespace Bratevik.WebApi.SpendData
                 JObject jObject = JObject.Parse(responseString);
                 if (jObject != null)
                 {
-                    var resultJson = jObject["Data"].Children().ToList();
+                    var resultJson = jObject["<Data>k__BackingField"].Children().ToList();
 
 
 
