@@ -86,7 +86,7 @@ namespace Bratevik.WebApi.CreativeMetadata.Services
                 });
             OccurrenceStartDate = OccurrenceStartDate > currentDate ? currentDate : OccurrenceStartDate;
             OccurrenceEndDate = OccurrenceEndDate <= DateTime.MinValue ? OccurrenceStartDate : OccurrenceStartDate > OccurrenceEndDate ? OccurrenceStartDate : OccurrenceEndDate;
-            OccurrenceEndDate = (days > _maxLastCreativeDays) ? OccurrenceStartDate.Value.AddDays(_maxLastCreativeDays) : OccurrenceEndDate;
+            OccurrenceEndDate = (days > _maxLastCreativeDays) ? OccurrenceStartDate?.AddDays(_maxLastCreativeDays) : OccurrenceEndDate;
             if (OccurrenceStartDate != null)
                 whenfilteroptions.Add(new WhenFilterOptions()
                 {
@@ -159,7 +159,7 @@ namespace Bratevik.WebApi.CreativeMetadata.Services
                 });
             OccurrenceStartDate = OccurrenceStartDate > currentDate ? currentDate : OccurrenceStartDate;
             OccurrenceEndDate = OccurrenceEndDate <= DateTime.MinValue ? OccurrenceStartDate : OccurrenceStartDate > OccurrenceEndDate ? OccurrenceStartDate : OccurrenceEndDate;
-            OccurrenceEndDate = (days > _maxLastCreativeDays) ? OccurrenceStartDate.Value.AddDays(_maxLastCreativeDays) : OccurrenceEndDate;
+            OccurrenceEndDate = (days > _maxLastCreativeDays) ? OccurrenceStartDate?.AddDays(_maxLastCreativeDays) : OccurrenceEndDate;
             if (OccurrenceStartDate != null)
                 whenfilteroptions.Add(new WhenFilterOptions()
                 {
