@@ -11,7 +11,7 @@ start_database() {
     runuser -u postgres -- psql -qc "CREATE ROLE bratevik LOGIN PASSWORD 'bratevik'"
   runuser -u postgres -- psql -tAc "SELECT 1 FROM pg_database WHERE datname = 'bratevik_management'" | grep -q 1 ||
     runuser -u postgres -- createdb -O bratevik bratevik_management
-  PGPASSWORD=bratevik psql -q -h 127.0.0.1 -U bratevik bratevik_management -f src/DAL/Schema.sql
+  PGPASSWORD=bratevik PGOPTIONS='--client-min-messages=warning' psql -q -v ON_ERROR_STOP=1 -h 127.0.0.1 -U bratevik bratevik_management -f src/DAL/Schema.sql
 }
 
 build() {

@@ -4,7 +4,6 @@ using Bratevik.WebApi.DAL.Models;
 using Bratevik.WebApi.Models;
 using Npgsql;
 using System;
-using System.Collections.Specialized;
 using System.Configuration;
 using System.IO;
 using System.Net.Http;
@@ -31,13 +30,15 @@ namespace Bratevik.WebApi.Tests
             AppDomain.CurrentDomain.SetData(".appVPath", "/");
             var configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
             ConfigurationManager.AppSettings.Get(0);
-            var clientConfig = configSystem.GetValue(null);
+            ClientConfig = configSystem.GetValue(null);
             RuntimeHelpers.RunClassConstructor(typeof(HttpRuntime).TypeHandle);
-            configSystem.SetValue(null, clientConfig);
+            configSystem.SetValue(null, ClientConfig);
             // The host's resolver asks the BuildManager, which knows no assemblies outside a web host.
             GlobalConfiguration.Configuration.Services.Replace(typeof(IAssembliesResolver), new DefaultAssembliesResolver());
             new Application().Start();
         }
+
+        private static readonly object ClientConfig;
 
         private class Application : WebApiApplication
         {
@@ -96,12 +97,12 @@ namespace Bratevik.WebApi.Tests
         /// </summary>
         public static IDisposable Setting(string key, string value)
         {
-            var settings = ConfigurationManager.AppSettings;
-            var readOnly = typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.NonPublic | BindingFlags.Instance);
-            readOnly.SetValue(settings, false);
-            var old = settings[key];
-            settings[key] = value;
-            return new Restore(() => settings[key] = old);
+            // The settings are read anew from the loaded configuration at each use.
+            var configuration = (System.Configuration.Configuration)ClientConfig.GetType().GetField("cfg", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ClientConfig);
+            var setting = configuration.AppSettings.Settings[key];
+            var old = setting.Value;
+            setting.Value = value;
+            return new Restore(() => setting.Value = old);
         }
 
         private class Restore : IDisposable
