@@ -31,7 +31,7 @@ namespace Bratevik.WebApi.DAL.Repositories
             return rows;
         }
 
-        protected static T? Nullable<T>(IDataRecord record, string column) where T : struct
+        protected static T? NullableColumn<T>(IDataRecord record, string column) where T : struct
         {
             var value = record[column];
             return value == DBNull.Value ? (T?)null : (T)value;

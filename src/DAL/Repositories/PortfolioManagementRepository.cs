@@ -20,9 +20,9 @@ namespace Bratevik.WebApi.DAL.Repositories
             return Query("SELECT has_media_agency, has_nielsen_area, has_postcode FROM client_site_detail WHERE site_id = @site",
                 r => new SiteDetail
                 {
-                    HasMediaAgency = Nullable<bool>(r, "has_media_agency"),
-                    HasNielsenArea = Nullable<bool>(r, "has_nielsen_area"),
-                    HasPostcode = Nullable<bool>(r, "has_postcode")
+                    HasMediaAgency = NullableColumn<bool>(r, "has_media_agency"),
+                    HasNielsenArea = NullableColumn<bool>(r, "has_nielsen_area"),
+                    HasPostcode = NullableColumn<bool>(r, "has_postcode")
                 },
                 new NpgsqlParameter("site", siteId));
         }
