@@ -1,11 +1,13 @@
 using Bratevik.WebApi.CreativeMetadata.Areas.HelpPage;
 using Bratevik.WebApi.Helpers;
 using Bratevik.WebApi.Models;
+using Bratevik.WebApi.Services;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Web.Http;
 using Xunit;
 
@@ -51,6 +53,26 @@ namespace Bratevik.WebApi.Tests
             Assert.Contains("\"02/11/2026\"", all[1]);
             Assert.Equal(2, year.Length);
             Assert.StartsWith("\"NRK1\",", year[1]);
+
+            // An occurrence without the chosen value is no match; no occurrences, nothing to export; no such field, no export.
+            data[0].CreativeOccurrences.First().Publisher = "Schibsted";
+            UtilityHelper.AllDataOccurencePropertyValueAndByYearToExcel(data, "Publisher", "schibsted", new DateTime(2026, 1, 1));
+            file = Path.Combine(Environment.CurrentDirectory, @"c:\occurrence-results\by_Publisher_by_year_2026.csv");
+            var publisher = File.ReadAllLines(file);
+            File.Delete(file);
+            Assert.Equal(2, publisher.Length);
+            Assert.StartsWith("\"NRK1\",", publisher[1]);
+            UtilityHelper.AllOccurrenceDataSplitByGroupToExcel(new List<CreativeMetaData> { new CreativeMetaData { CreativeOccurrences = new List<CreativeOccurrenceMetaData>() } }, "Publisher");
+            Assert.Throws<ArgumentException>(() => UtilityHelper.AllOccurrenceDataSplitByGroupToExcel(data, "Channel"));
+        }
+
+        [Fact]
+        public void The_site_id_cipher_text_reads_back_and_a_broken_one_is_refused()
+        {
+            var crypto = new CryptographicService();
+
+            Assert.Equal("4711", crypto.Decrypt(crypto.Encrypt("4711")));
+            Assert.Throws<CryptographicException>(() => crypto.Decrypt("not a cipher text"));
         }
     }
 }

@@ -45,7 +45,7 @@ namespace Bratevik.WebApi.Helpers
         {
             if (text != null)
             {
-                var validXmlChars = text.Where(ch => XmlConvert.IsXmlChar(ch)).ToArray();
+                var validXmlChars = text.Where((ch, i) => XmlConvert.IsXmlChar(ch) || char.IsSurrogatePair(text, i) || (i > 0 && char.IsSurrogatePair(text, i - 1))).ToArray();
                 return new string(validXmlChars).Replace(Environment.NewLine, string.Empty).Replace("\n", string.Empty).Replace("\r", string.Empty);
             }
 
@@ -78,8 +78,8 @@ namespace Bratevik.WebApi.Helpers
         {
             if (!string.IsNullOrEmpty(occurrenceFieldName))
             {
-                var propInfo = data.SelectMany(x => x.CreativeOccurrences).FirstOrDefault().GetType().GetProperty(occurrenceFieldName);
-                var property = propInfo.GetValue(data.SelectMany(x => x.CreativeOccurrences).FirstOrDefault(), null);
+                var propInfo = typeof(CreativeOccurrenceMetaData).GetProperty(occurrenceFieldName) ?? throw new ArgumentException("Unknown occurrence field " + occurrenceFieldName, nameof(occurrenceFieldName));
+                var property = data.SelectMany(x => x.CreativeOccurrences).Select(x => propInfo.GetValue(x, null)).FirstOrDefault();
                 var countOccurrenceValues = data.SelectMany(x => x.CreativeOccurrences).GroupBy(c => c.GetType().GetProperty(occurrenceFieldName).GetValue(c, null));
                 foreach (var grp in countOccurrenceValues)
                 {
@@ -94,7 +94,7 @@ namespace Bratevik.WebApi.Helpers
         public static void AllDataOccurencePropertyValueAndByYearToExcel(List<CreativeMetaData> data, string occurrencePropertyName, string occurrenceValue, DateTime? date = null, bool isFuzzy = false)
         {
             int searchYear = date != null ? date.Value.Year : DateTime.Now.Year;
-            var toExportData = isFuzzy ? CreateDataTable(data.SelectMany(x => x.CreativeOccurrences).Where(x => x.GetType().GetProperty(occurrencePropertyName).GetValue(x, null).ToString().ToLower().Contains(occurrenceValue.ToLower()) && DateTime.Parse(x.EventDate).Year == searchYear)) : CreateDataTable(data.SelectMany(x => x.CreativeOccurrences).Where(x => x.GetType().GetProperty(occurrencePropertyName).GetValue(x, null).ToString().ToLower() == occurrenceValue.ToLower() && DateTime.Parse(x.EventDate).Year == searchYear));
+            var toExportData = isFuzzy ? CreateDataTable(data.SelectMany(x => x.CreativeOccurrences).Where(x => Convert.ToString(x.GetType().GetProperty(occurrencePropertyName).GetValue(x, null)).ToLower().Contains(occurrenceValue.ToLower()) && DateTime.Parse(x.EventDate).Year == searchYear)) : CreateDataTable(data.SelectMany(x => x.CreativeOccurrences).Where(x => Convert.ToString(x.GetType().GetProperty(occurrencePropertyName).GetValue(x, null)).ToLower() == occurrenceValue.ToLower() && DateTime.Parse(x.EventDate).Year == searchYear));
             ConvertDtToCsv(toExportData, "by_" + occurrencePropertyName + "_by_year_" + searchYear);
         }
         /// <summary>
@@ -142,7 +142,7 @@ namespace Bratevik.WebApi.Helpers
             csvData.Add(headerRow);
             var dataRows = from row in dataTable.AsEnumerable()
                            select string.Join(",",
-                               row.ItemArray.Select(val => $"\"{val}\""));
+                               row.ItemArray.Select(val => $"\"{Convert.ToString(val).Replace("\"", "\"\"")}\""));
             
             csvData.AddRange(dataRows);
 

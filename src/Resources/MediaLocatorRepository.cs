@@ -1,15 +1,15 @@
 using Bratevik.Resources.MediaLocator;
 using Bratevik.Resources.Settings;
 using System;
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 
 namespace Bratevik.WebApi.Resources
 {
     public static class MediaLocatorRepository
     {
         private static readonly object _lock = new object();
-        private static readonly Dictionary<string, SystemSettings> _systemSettingsCache = new Dictionary<string, SystemSettings>();
-        private static readonly Dictionary<string, MediaLocator> _mediaLocatorCache = new Dictionary<string, MediaLocator>();
+        private static readonly ConcurrentDictionary<string, SystemSettings> _systemSettingsCache = new ConcurrentDictionary<string, SystemSettings>();
+        private static readonly ConcurrentDictionary<string, MediaLocator> _mediaLocatorCache = new ConcurrentDictionary<string, MediaLocator>();
 
         public static MediaLocator GetMediaLocator(string installationCode) 
         {
@@ -30,7 +30,7 @@ namespace Bratevik.WebApi.Resources
                             currentSettings.Location,
                             currentSettings.SettingsPath);
 
-                        _mediaLocatorCache.Add(installationCode, mediaLocator);
+                        _mediaLocatorCache.TryAdd(installationCode, mediaLocator);
                    }
                 }
             }
@@ -58,7 +58,7 @@ namespace Bratevik.WebApi.Resources
                         if (!newSettings.Loaded)
                          throw new Exception($"Load SystemSettings Failed: {newSettings.LoadHistory}");
 
-                        _systemSettingsCache.Add(installationCode, newSettings);
+                        _systemSettingsCache.TryAdd(installationCode, newSettings);
                    }
                 }
             }

@@ -61,7 +61,7 @@ namespace Bratevik.WebApi.Services
                 }
                 catch (Exception e)
                 {
-                    result = e.Message;
+                    throw new CryptographicException(e.Message, e);
                 }
 
                 return result;
@@ -86,7 +86,7 @@ namespace Bratevik.WebApi.Services
                 catch (Exception e)
                 {
 
-                    return e.Message;
+                    throw new CryptographicException(e.Message, e);
                 }
             }
 
