@@ -1,7 +1,9 @@
 using Bratevik.WebApi.Controllers;
+using Bratevik.WebApi.CreativeMetadata;
 using Bratevik.WebApi.DAL.Models;
 using Bratevik.WebApi.Enums;
 using Bratevik.WebApi.Models;
+using Bratevik.WebApi.Services;
 using Ionic.Zip;
 using Newtonsoft.Json.Linq;
 using System;
@@ -87,6 +89,13 @@ namespace Bratevik.WebApi.Tests
             // A start date in the future is today's.
             var future = Search(new CreativeParam { CreativeStartDate = DateTime.Now.AddYears(1) });
             Assert.Equal(HttpStatusCode.NotFound, future.StatusCode);
+
+            // An event start date alone is a day of its own.
+            Assert.Equal(new[] { "NV1001", "NV1004" }, Ids(Search(new CreativeParam { EventStartDate = new DateTime(2026, 11, 2) })));
+
+            // The event date range is cut by its own length, not the creative range's.
+            Assert.Equal(new[] { "NV1006" }, Ids(Search(new CreativeParam { EventStartDate = new DateTime(2026, 9, 1), EventEndDate = new DateTime(2026, 12, 31) })));
+            Assert.Empty(Ids(Search(new CreativeParam { CreativeStartDate = new DateTime(2026, 10, 1), CreativeEndDate = new DateTime(2026, 12, 31), EventStartDate = new DateTime(2026, 11, 1), EventEndDate = new DateTime(2026, 11, 1) })));
         }
 
         [Fact]
@@ -101,12 +110,19 @@ namespace Bratevik.WebApi.Tests
         [Fact]
         public void The_ids_route_returns_every_matching_id()
         {
-            using (var call = Controller("GetCreativeRecordNums"))
+            Func<DateTime, DateTime?, IEnumerable<string>> ids = (start, end) =>
             {
-                var response = call.Controller.GetCreativeRecordNums(new CreativeParam { EventStartDate = new DateTime(2026, 9, 1), EventEndDate = new DateTime(2026, 11, 30), Sectors = new List<CategoryHeirarchy> { new CategoryHeirarchy { Sector = "Food" } } });
+                using (var call = Controller("GetCreativeRecordNums"))
+                    return Value<IEnumerable<string>>(call.Controller.GetCreativeRecordNums(new CreativeParam { EventStartDate = start, EventEndDate = end, Sectors = new List<CategoryHeirarchy> { new CategoryHeirarchy { Sector = "Food" } } }));
+            };
 
-                Assert.Equal(new[] { "NV1001", "NV1002", "NV1006" }, Value<IEnumerable<string>>(response));
-            }
+            Assert.Equal(new[] { "NV1001", "NV1002" }, ids(new DateTime(2026, 11, 1), new DateTime(2026, 11, 30)));
+            var paging = JObject.Parse(HttpContext.Current.Response.Headers["X-Pagination"]);
+            Assert.Equal(2, (int)paging["totalCount"]);
+            Assert.Equal(1, (int)paging["totalPages"]);
+            // An event date range longer than MaxLastCreativeDays (31) ends 31 days after its start; a start alone is its own day.
+            Assert.Equal(new[] { "NV1006" }, ids(new DateTime(2026, 9, 1), new DateTime(2026, 11, 30)));
+            Assert.Equal(new[] { "NV1002" }, ids(new DateTime(2026, 11, 3), null));
         }
 
         [Fact]
@@ -139,6 +155,15 @@ namespace Bratevik.WebApi.Tests
             Assert.Equal(3, occurrences(null, null).Count);
             Assert.Equal(new[] { new DateTime(2026, 11, 5, 19, 40, 0) }, occurrences(new DateTime(2026, 11, 4), new DateTime(2026, 11, 6)));
             Assert.Equal(new[] { new DateTime(2026, 11, 20, 21, 0, 0) }, occurrences(new DateTime(2026, 11, 10), null));
+
+            // The proxy itself takes an open end as today.
+            var license = AppHost.License();
+            var proxy = new CreativeMetaDataProxy(license.WebApiKey.ToString(), license.MembershipId, new CryptographicService().Encrypt(license.SiteId.ToString()));
+            Assert.Equal(2, proxy.GetOccurrences("NV1001", license.SiteId, new DateTime(2026, 11, 5), null, 0, false).Count);
+
+            // The first page of several is the lowest by number.
+            using (var call = Controller("GetOccurrences"))
+                Assert.Equal("9 / 48", Value<List<CreativeOccurrenceMetaData>>(call.Controller.GetOccurrences(new CreativeOccurrenceParam { CreativeID = "NV1002" }))[0].PageNumber);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using Bratevik.WebApi.CreativeMetadata.Areas.HelpPage;
+using Bratevik.WebApi.CreativeMetadata.Helpers;
 using Bratevik.WebApi.Helpers;
 using Bratevik.WebApi.Models;
 using Bratevik.WebApi.Services;
@@ -7,8 +8,10 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Security.Cryptography;
 using System.Web.Http;
+using System.Web.Http.Tracing;
 using Xunit;
 
 namespace Bratevik.WebApi.Tests
@@ -73,6 +76,18 @@ namespace Bratevik.WebApi.Tests
 
             Assert.Equal("4711", crypto.Decrypt(crypto.Encrypt("4711")));
             Assert.Throws<CryptographicException>(() => crypto.Decrypt("not a cipher text"));
+        }
+
+        [Fact]
+        public void A_trace_whose_action_holds_the_request_is_written()
+        {
+            var request = new HttpRequestMessage(HttpMethod.Post, "http://localhost/api/spend");
+            request.SetConfiguration(AppHost.Configuration);
+            string message = null;
+
+            new CustomTracer().Trace(request, "System.Web.Http.Controllers", TraceLevel.Info, record => message = record.Request.Method + " " + request.RequestUri);
+
+            Assert.Equal("POST http://localhost/api/spend", message);
         }
     }
 }

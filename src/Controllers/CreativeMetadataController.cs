@@ -60,7 +60,7 @@ namespace Bratevik.WebApi.Controllers
             try
             {
                 // At least any one parameter should be passed to search the creative data
-                if (!param.GetType().GetProperties().Any(property => property.CanRead && property.Name != "ApiKey" && property.GetValue(param, null) != null))
+                if (param == null || !param.GetType().GetProperties().Any(property => property.CanRead && property.Name != "ApiKey" && property.GetValue(param, null) != null))
                     return UtilityHelper.ExceptionMessage("At least one search filter should be set.", HttpStatusCode.BadRequest);
 
                 _creativeMetadataService.Advertiser = param.Advertisers;
@@ -99,6 +99,8 @@ namespace Bratevik.WebApi.Controllers
                     });
                     apiTask.Wait();
                 }
+                else
+                    return UtilityHelper.ExceptionMessage("Invalid API Key", System.Net.HttpStatusCode.BadRequest);
 
                 totalPages = (int)Math.Ceiling((double)_creativeMetadataService.TotalCount / 1000);
 
@@ -172,7 +174,7 @@ namespace Bratevik.WebApi.Controllers
             try
             {
                 // At least any one parameter should be passed to search the creative data
-                if (!param.GetType().GetProperties().Any(property => property.CanRead && property.Name != "ApiKey" && property.GetValue(param, null) != null))
+                if (param == null || !param.GetType().GetProperties().Any(property => property.CanRead && property.Name != "ApiKey" && property.GetValue(param, null) != null))
                     return UtilityHelper.ExceptionMessage("At least one search filter should be set.", HttpStatusCode.BadRequest);
 
                 _creativeMetadataService.Advertiser = param.Advertisers;
@@ -231,6 +233,8 @@ namespace Bratevik.WebApi.Controllers
                         PrevPageLink = prevLink,
                         nextPageLink = nextLink
                     };
+                    HttpContext.Current.Response.AddHeader("X-Pagination",
+                        JsonConvert.SerializeObject(paginationHeader));
 
                     return this.Request.CreateResponse<IEnumerable<string>>(System.Net.HttpStatusCode.OK, result);
                 }
@@ -258,7 +262,7 @@ namespace Bratevik.WebApi.Controllers
 
             try
             {
-                var creativeID = param.CreativeID;
+                var creativeID = param?.CreativeID;
                 if (string.IsNullOrEmpty(creativeID))
                 {
                     return UtilityHelper.ExceptionMessage("Invalid Creative Id", System.Net.HttpStatusCode.BadRequest);
@@ -295,7 +299,7 @@ namespace Bratevik.WebApi.Controllers
 
             try
             {
-                var creativeID = param.CreativeID;
+                var creativeID = param?.CreativeID;
                 if (string.IsNullOrEmpty(creativeID))
                 {
                     return UtilityHelper.ExceptionMessage("Invalid Creative Id", System.Net.HttpStatusCode.BadRequest);
@@ -339,7 +343,7 @@ namespace Bratevik.WebApi.Controllers
 
             try
             {
-                var creativeID = param.CreativeID;
+                var creativeID = param?.CreativeID;
 
                 if (string.IsNullOrEmpty(creativeID))
                 {
@@ -352,6 +356,8 @@ namespace Bratevik.WebApi.Controllers
 
                     result = _creativeMetadataService.GetMediaFiles(License, creativeID);
                 }
+                else
+                    return UtilityHelper.ExceptionMessage("Invalid API Key", System.Net.HttpStatusCode.BadRequest);
                 if (result != null)
                 {
                     return this.Request.CreateResponse<CreativeMediaFiles>(System.Net.HttpStatusCode.OK, result);
@@ -374,7 +380,7 @@ namespace Bratevik.WebApi.Controllers
 
             try
             {
-                var creativeID = param.CreativeID;
+                var creativeID = param?.CreativeID;
 
                 if (string.IsNullOrEmpty(creativeID))
                 {
@@ -387,6 +393,8 @@ namespace Bratevik.WebApi.Controllers
 
                     zip = _creativeMetadataService.GetMediaFilesZipped(License, creativeID);
                 }
+                else
+                    return UtilityHelper.ExceptionMessage("Invalid API Key", System.Net.HttpStatusCode.BadRequest);
                 if (zip != null)
                 {
                     bool encrypt = HttpContext.Current.Items["encrypt"].ToString() == "1";

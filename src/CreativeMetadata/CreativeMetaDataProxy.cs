@@ -157,7 +157,7 @@ namespace Bratevik.WebApi.CreativeMetadata
             {
                 var doc = new HtmlDocument();
                 doc.LoadHtml(responseString);
-                if (doc.ParseErrors.Count() == 0)
+                if (doc.DocumentNode.Descendants("#comment").Any())
                 {
                     throw new Exception(responseString.Substring(responseString.LastIndexOf("<!--") + 4));
                 }
@@ -202,6 +202,7 @@ namespace Bratevik.WebApi.CreativeMetadata
                 }
 
                 result = PostData(_creativeIdApi, _creativeProxyHelper.BuildSearch(whenFilterOptions, advertiser, categoryHeirarchy, medium, 1, _totalCount, _applicationMode, searchMode, allowPremium, siteID));
+                result.EnsureSuccessStatusCode();
                 responseContent = result.Content;
                 responseString = responseContent.ReadAsStringAsync().Result;
                 var portfolioResults2 = JsonConvert.DeserializeObject<PortfolioIdResults>(responseString);
@@ -215,7 +216,7 @@ namespace Bratevik.WebApi.CreativeMetadata
             {
                 var doc = new HtmlDocument();
                 doc.LoadHtml(responseString);
-                if (doc.ParseErrors.Count() == 0)
+                if (doc.DocumentNode.Descendants("#comment").Any())
                 {
                     throw new Exception(responseString.Substring(responseString.LastIndexOf("<!--") + 4));
                 }
@@ -314,7 +315,7 @@ namespace Bratevik.WebApi.CreativeMetadata
                     {
                         var doc = new HtmlDocument();
                         doc.LoadHtml(responseCreative);
-                        if (doc.ParseErrors.Count() == 0)
+                        if (doc.DocumentNode.Descendants("#comment").Any())
                         {
                             throw new Exception(responseCreative.Substring(responseCreative.LastIndexOf("<!--") + 4));
                         }
@@ -330,7 +331,7 @@ namespace Bratevik.WebApi.CreativeMetadata
             {
                 var doc = new HtmlDocument();
                 doc.LoadHtml(responseString);
-                if (doc.ParseErrors.Count() == 0)
+                if (doc.DocumentNode.Descendants("#comment").Any())
                 {
                     throw new Exception(responseString.Substring(responseString.LastIndexOf("<!--") + 4));
                 }
@@ -418,13 +419,13 @@ namespace Bratevik.WebApi.CreativeMetadata
                                 WebCategory = x.WebCategory
                             }).ToList();
                         }
-                        list = startDate != null ? list.Where(p => p.OccurenceDate >= startDate.Value.Date && p.OccurenceDate <= endDate.Value.Date.AddHours(23).AddMinutes(59).AddSeconds(59)).ToList() : list;
+                        list = startDate != null ? list.Where(p => p.OccurenceDate >= startDate.Value.Date && p.OccurenceDate <= (endDate ?? DateTime.Now).Date.AddHours(23).AddMinutes(59).AddSeconds(59)).ToList() : list;
                     }
                     else
                     {
                         var doc = new HtmlDocument();
                         doc.LoadHtml(responseCreative);
-                        if (doc.ParseErrors.Count() == 0)
+                        if (doc.DocumentNode.Descendants("#comment").Any())
                         {
                             throw new Exception(responseCreative.Substring(responseCreative.LastIndexOf("<!--") + 4));
                         }
@@ -440,7 +441,7 @@ namespace Bratevik.WebApi.CreativeMetadata
             {
                 var doc = new HtmlDocument();
                 doc.LoadHtml(responseString);
-                if (doc.ParseErrors.Count() == 0)
+                if (doc.DocumentNode.Descendants("#comment").Any())
                 {
                     throw new Exception(responseString.Substring(responseString.LastIndexOf("<!--") + 4));
                 }
@@ -499,7 +500,7 @@ namespace Bratevik.WebApi.CreativeMetadata
                     {
                         var doc = new HtmlDocument();
                         doc.LoadHtml(responseCreative);
-                        if (doc.ParseErrors.Count() == 0)
+                        if (doc.DocumentNode.Descendants("#comment").Any())
                         {
                             throw new Exception(responseCreative.Substring(responseCreative.LastIndexOf("<!--") + 4));
                         }
@@ -515,7 +516,7 @@ namespace Bratevik.WebApi.CreativeMetadata
             {
                 var doc = new HtmlDocument();
                 doc.LoadHtml(responseString);
-                if (doc.ParseErrors.Count() == 0)
+                if (doc.DocumentNode.Descendants("#comment").Any())
                 {
                     throw new Exception(responseString.Substring(responseString.LastIndexOf("<!--") + 4));
                 }
@@ -545,7 +546,7 @@ namespace Bratevik.WebApi.CreativeMetadata
                 var mediaFileList = JsonConvert.DeserializeObject<List<KeyValuePair<string, string>>>(responseString);
                 if (mediaFileList != null && mediaFileList.Count > 0)
                 {
-                    using (var zip = new Ionic.Zip.ZipFile())
+                    var zip = new Ionic.Zip.ZipFile();
                     {
                         byte[] btFile = null;
                         var counter = 1;
@@ -557,10 +558,12 @@ namespace Bratevik.WebApi.CreativeMetadata
                                 RequestUri = new Uri(_baseMediaWebUrl + file.Value)
                             };
 
-                            var client = new HttpClient();
-                            var response = client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead).Result;
+                            HttpStatusCode status;
+                            using (var client = new HttpClient())
+                            using (var response = client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead).Result)
+                                status = response.StatusCode;
 
-                            if (response.StatusCode == HttpStatusCode.Forbidden)
+                            if (status == HttpStatusCode.Forbidden)
                             {
                                 var ext = Path.GetExtension(_baseMediaWebUrl + file.Value);
                                 string varExt;
@@ -570,13 +573,13 @@ namespace Bratevik.WebApi.CreativeMetadata
                                     varExt = ext.ToUpper();
 
                                 var altFileUrl = Path.ChangeExtension(_baseMediaWebUrl + file.Value, varExt);
-                                var altClient = new WebClient();
-                                btFile = altClient.DownloadData(altFileUrl);
+                                using (var altClient = new WebClient())
+                                    btFile = altClient.DownloadData(altFileUrl);
                             }
                             else
                             {
-                                var metaClient = new WebClient();
-                                btFile = metaClient.DownloadData(_baseMediaWebUrl + file.Value);
+                                using (var metaClient = new WebClient())
+                                    btFile = metaClient.DownloadData(_baseMediaWebUrl + file.Value);
                             }
 
                             zip.AddEntry($"{file.Key}\\{file.Key}_{counter}{Path.GetExtension(_baseMediaWebUrl + file.Value)}", new MemoryStream(btFile));
@@ -591,7 +594,7 @@ namespace Bratevik.WebApi.CreativeMetadata
             {
                 var doc = new HtmlDocument();
                 doc.LoadHtml(responseString);
-                if (doc.ParseErrors.Count() == 0)
+                if (doc.DocumentNode.Descendants("#comment").Any())
                 {
                     throw new Exception(responseString.Substring(responseString.LastIndexOf("<!--") + 4));
                 }

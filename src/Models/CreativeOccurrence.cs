@@ -218,16 +218,16 @@ namespace Bratevik.WebApi.Models
             {
                 if (!string.IsNullOrEmpty(PageNo))
                 {
-                    string[] pnList = PageNo.Split(',');
+                    string[] pnList = PageNo.Split(',').OrderBy(p => int.TryParse(p, out int n) ? n : int.MaxValue).ThenBy(p => p).ToArray();
                     if (Totpages != null)
                     {
                         int i = 0;
-                        if (int.TryParse(pnList.Min(), out i) && i < Totpages)
-                            return pnList.Min() + " / " + Totpages.ToString();
+                        if (int.TryParse(pnList.First(), out i) && i < Totpages)
+                            return pnList.First() + " / " + Totpages.ToString();
                         else
-                            return pnList.Min();
+                            return pnList.First();
                     }
-                    return pnList.Min();
+                    return pnList.First();
                 }
                 else
                     return string.Empty;

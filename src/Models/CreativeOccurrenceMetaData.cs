@@ -79,19 +79,19 @@ namespace Bratevik.WebApi.Models
             {
                 if (!string.IsNullOrEmpty(PageNo))
                 {
-                    string[] pageNos = PageNo.Split(',');
+                    string[] pageNos = PageNo.Split(',').OrderBy(p => int.TryParse(p, out int n) ? n : int.MaxValue).ThenBy(p => p).ToArray();
                     if (Totpages.HasValue)
                     {
                         int cpgNo = 0;
-                        if (int.TryParse(pageNos.Min(), out cpgNo)&&cpgNo<Totpages.Value)
-                            return pageNos.Min() + " / " + Totpages.ToString();
+                        if (int.TryParse(pageNos.First(), out cpgNo)&&cpgNo<Totpages.Value)
+                            return pageNos.First() + " / " + Totpages.ToString();
                         else {
-                            return pageNos.Min();
+                            return pageNos.First();
                         }
                     }
                     else
                     {
-                        return pageNos.Min();
+                        return pageNos.First();
                     }
                 }
                 else

@@ -18,7 +18,7 @@ namespace Bratevik.WebApi.CreativeMetadata.Helpers
             {
                 if (traceAction != null && traceAction.Target != null)
                 {
-                    category = category + Environment.NewLine + "Action Parameters : " + JsonConvert.SerializeObject(traceAction.Target, new IsoDateTimeConverter());
+                    category = category + Environment.NewLine + "Action Parameters : " + JsonConvert.SerializeObject(traceAction.Target, new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore, Converters = { new IsoDateTimeConverter() } });
                 }
                 TraceRecord record = new TraceRecord(request, category, level);
                 traceAction?.Invoke(record);

@@ -85,8 +85,8 @@ namespace Bratevik.WebApi.CreativeMetadata.Services
                     FilterType = WhenFilterType.CreativeDate
                 });
             OccurrenceStartDate = OccurrenceStartDate > currentDate ? currentDate : OccurrenceStartDate;
-            OccurrenceEndDate = OccurrenceEndDate <= DateTime.MinValue ? OccurrenceStartDate : OccurrenceStartDate > OccurrenceEndDate ? OccurrenceStartDate : OccurrenceEndDate;
-            OccurrenceEndDate = (days > _maxLastCreativeDays) ? OccurrenceStartDate?.AddDays(_maxLastCreativeDays) : OccurrenceEndDate;
+            OccurrenceEndDate = OccurrenceEndDate.GetValueOrDefault() <= DateTime.MinValue ? OccurrenceStartDate : OccurrenceStartDate > OccurrenceEndDate ? OccurrenceStartDate : OccurrenceEndDate;
+            OccurrenceEndDate = ((OccurrenceEndDate - OccurrenceStartDate)?.Days > _maxLastCreativeDays) ? OccurrenceStartDate?.AddDays(_maxLastCreativeDays) : OccurrenceEndDate;
             if (OccurrenceStartDate != null)
                 whenfilteroptions.Add(new WhenFilterOptions()
                 {
@@ -158,8 +158,8 @@ namespace Bratevik.WebApi.CreativeMetadata.Services
                     FilterType = WhenFilterType.CreativeDate
                 });
             OccurrenceStartDate = OccurrenceStartDate > currentDate ? currentDate : OccurrenceStartDate;
-            OccurrenceEndDate = OccurrenceEndDate <= DateTime.MinValue ? OccurrenceStartDate : OccurrenceStartDate > OccurrenceEndDate ? OccurrenceStartDate : OccurrenceEndDate;
-            OccurrenceEndDate = (days > _maxLastCreativeDays) ? OccurrenceStartDate?.AddDays(_maxLastCreativeDays) : OccurrenceEndDate;
+            OccurrenceEndDate = OccurrenceEndDate.GetValueOrDefault() <= DateTime.MinValue ? OccurrenceStartDate : OccurrenceStartDate > OccurrenceEndDate ? OccurrenceStartDate : OccurrenceEndDate;
+            OccurrenceEndDate = ((OccurrenceEndDate - OccurrenceStartDate)?.Days > _maxLastCreativeDays) ? OccurrenceStartDate?.AddDays(_maxLastCreativeDays) : OccurrenceEndDate;
             if (OccurrenceStartDate != null)
                 whenfilteroptions.Add(new WhenFilterOptions()
                 {
