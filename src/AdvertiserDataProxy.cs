@@ -71,6 +71,7 @@ namespace Bratevik.WebApi
             var response = PostData<Search>(_advertiserSearchApi, _advertiserProxyHelper.BuildSearch(searchField, searchTerm, groupBy));
             var content = response.Content;
             string responseString = content.ReadAsStringAsync().Result;
+            response.Dispose();
 
             if (response.StatusCode == HttpStatusCode.OK)
             {
@@ -99,7 +100,7 @@ namespace Bratevik.WebApi
 
                         foreach (Brand brands in item.Brands)
                         {
-                            brands.Product = result.Where(i => i.Split(';').Skip(2).FirstOrDefault() == brands.BrandName).Select(i => i.Split(';').Skip(3).FirstOrDefault()).ToList();
+                            brands.Product = result.Where(i => i.Split(';').Skip(1).FirstOrDefault() == item.Advertiser && i.Split(';').Skip(2).FirstOrDefault() == brands.BrandName).Select(i => i.Split(';').Skip(3).FirstOrDefault()).ToList();
                             brands.Product.RemoveAll(e => e == null);
                         }
                     }
@@ -111,7 +112,7 @@ namespace Bratevik.WebApi
             {
                 HtmlDocument doc = new HtmlDocument();
                 doc.LoadHtml(responseString);
-                if (doc.ParseErrors.Count() == 0)
+                if (doc.DocumentNode.Descendants("#comment").Any())
                 {
                     throw new Exception(responseString.Substring(responseString.LastIndexOf("<!--") + 4));
                 }
@@ -136,6 +137,7 @@ namespace Bratevik.WebApi
             var response = PostData<Search>(_advertiserSearchApi, _advertiserProxyHelper.BuildSearch(searchField, searchTerm, groupBy));
             var content = response.Content;
             string responseString = content.ReadAsStringAsync().Result;
+            response.Dispose();
 
             if (response.StatusCode == HttpStatusCode.OK)
             {
@@ -169,7 +171,7 @@ namespace Bratevik.WebApi
             {
                 HtmlDocument doc = new HtmlDocument();
                 doc.LoadHtml(responseString);
-                if (doc.ParseErrors.Count() == 0)
+                if (doc.DocumentNode.Descendants("#comment").Any())
                 {
                     throw new Exception(responseString.Substring(responseString.LastIndexOf("<!--") + 4));
                 }
@@ -192,6 +194,7 @@ namespace Bratevik.WebApi
             var response = PostData<Search>(_advertiserSearchApi, _advertiserProxyHelper.BuildSearch(searchField, searchTerm, groupBy));
             var content = response.Content;
             string responseString = content.ReadAsStringAsync().Result;
+            response.Dispose();
 
             // Process the "Results" variable
 
@@ -211,7 +214,7 @@ namespace Bratevik.WebApi
             {
                 HtmlDocument doc = new HtmlDocument();
                 doc.LoadHtml(responseString);
-                if (doc.ParseErrors.Count() == 0)
+                if (doc.DocumentNode.Descendants("#comment").Any())
                 {
                     throw new Exception(responseString.Substring(responseString.LastIndexOf("<!--") + 4));
                 }

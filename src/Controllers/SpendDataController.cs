@@ -43,8 +43,8 @@ namespace Bratevik.WebApi.Controllers
 
             try
             {
-                var spendStartDate = param.SpendStartDate;
-                var spendEndDate = param.SpendEndDate;
+                var spendStartDate = param?.SpendStartDate;
+                var spendEndDate = param?.SpendEndDate;
 
                 // Default to current date if the start date is not passed in.
                 if (spendStartDate == null) _spendDataService.SpendStartDate = DateTime.UtcNow;
@@ -95,8 +95,8 @@ namespace Bratevik.WebApi.Controllers
 
             try
             {
-                var spendStartDate = param.SpendStartDate;
-                var spendEndDate = param.SpendEndDate;
+                var spendStartDate = param?.SpendStartDate;
+                var spendEndDate = param?.SpendEndDate;
 
                 // Default to current date if the start date is not passed in.
                 if (spendStartDate == null) _spendDataService.SpendStartDate = DateTime.UtcNow;

@@ -70,6 +70,7 @@ namespace Bratevik.WebApi.SpendData
 
             var content = response.Content;
             string responseString = content.ReadAsStringAsync().Result;
+            response.Dispose();
 
             // Process the "Results" variable
             if (response.StatusCode == HttpStatusCode.OK)
@@ -117,7 +118,7 @@ namespace Bratevik.WebApi.SpendData
             {
                 HtmlDocument doc = new HtmlDocument();
                 doc.LoadHtml(responseString);
-                if (doc.ParseErrors.Count() == 0)
+                if (doc.DocumentNode.Descendants("#comment").Any())
                 {
                     throw new Exception(responseString.Substring(responseString.LastIndexOf("<!--") + 4));
                 }
@@ -142,6 +143,7 @@ namespace Bratevik.WebApi.SpendData
 
             var content = response.Content;
             string responseString = content.ReadAsStringAsync().Result;
+            response.Dispose();
 
             // Process the "Results" variable
             if (response.StatusCode == HttpStatusCode.OK)
@@ -192,7 +194,7 @@ namespace Bratevik.WebApi.SpendData
             {
                 HtmlDocument doc = new HtmlDocument();
                 doc.LoadHtml(responseString);
-                if (doc.ParseErrors.Count() == 0)
+                if (doc.DocumentNode.Descendants("#comment").Any())
                 {
                     throw new Exception(responseString.Substring(responseString.LastIndexOf("<!--") + 4));
                 }
