@@ -32,7 +32,7 @@ namespace Bratevik.WebApi.CreativeMetadata.Helpers
 
             if (!string.IsNullOrWhiteSpace(record.Message))
 
-                log.Append($"" + record.Message + Environment.NewLine);
+                log.Append(record.Message + Environment.NewLine);
             if (record.Request != null)
             {
                 if (record.Request.Method != null)
@@ -40,17 +40,17 @@ namespace Bratevik.WebApi.CreativeMetadata.Helpers
                     log.Append("Method: " + (Convert.ToString(record.Request.Method) + Environment.NewLine));
                 if (record.Request.RequestUri != null)
 
-                    log.Append($"" + "URL: " + Convert.ToString(record.Request.RequestUri) + Environment.NewLine);
+                    log.Append("URL: " + Convert.ToString(record.Request.RequestUri) + Environment.NewLine);
                 if (record.Request.Headers != null && record.Request.Headers.Contains("Token") && record.Request.Headers.GetValues("Token") != null && record.Request.Headers.GetValues("Token").FirstOrDefault() != null)
 
-                    log.Append($"" + "Token: " + "[redacted]" + Environment.NewLine);
+                    log.Append("Token: [redacted]" + Environment.NewLine);
             }
             if (!string.IsNullOrWhiteSpace(record.Category))
 
-                log.Append("" + record.Category);
+                log.Append(record.Category);
             if (!string.IsNullOrWhiteSpace(record.Operator))
 
-                log.Append($" " + record.Operator).Append(" ").Append(record.Operation);
+                log.Append(" " + record.Operator).Append(" ").Append(record.Operation);
 
             Logger.Info(log + Environment.NewLine);
         }
