@@ -16,7 +16,7 @@ namespace Bratevik.WebApi.Proxies
 
         protected BaseServiceProxy()
         {
-            _service = HttpClientFactory.Create(new CreativeMeatadataHandler(), new DelegatingHandler[0]);
+            _service = HttpClientFactory.Create(new CreativeMeatadataHandler());
 
             _service.BaseAddress = new Uri(Settings.BaseUrl);
             _service.Timeout = new System.TimeSpan(0, 0, 0, Settings.ServiceTimeout);
