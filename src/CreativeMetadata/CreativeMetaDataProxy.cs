@@ -205,11 +205,11 @@ namespace Bratevik.WebApi.CreativeMetadata
                 result.EnsureSuccessStatusCode();
                 responseContent = result.Content;
                 responseString = responseContent.ReadAsStringAsync().Result;
-                var portfolioResults2 = JsonConvert.DeserializeObject<PortfolioIdResults>(responseString);
-                if (portfolioResults2 != null)
+                var allIdResults = JsonConvert.DeserializeObject<PortfolioIdResults>(responseString);
+                if (allIdResults != null)
                 {
-                    _totalCount = portfolioResults2.Count;
-                    idList = portfolioResults2.CreativeRefs;
+                    _totalCount = allIdResults.Count;
+                    idList = allIdResults.CreativeRefs;
                 }
             }
             else
