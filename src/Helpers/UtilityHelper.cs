@@ -79,7 +79,6 @@ namespace Bratevik.WebApi.Helpers
             if (!string.IsNullOrEmpty(occurrenceFieldName))
             {
                 var propInfo = typeof(CreativeOccurrenceMetaData).GetProperty(occurrenceFieldName) ?? throw new ArgumentException("Unknown occurrence field " + occurrenceFieldName, nameof(occurrenceFieldName));
-                var property = data.SelectMany(x => x.CreativeOccurrences).Select(x => propInfo.GetValue(x, null)).FirstOrDefault();
                 var countOccurrenceValues = data.SelectMany(x => x.CreativeOccurrences).GroupBy(c => c.GetType().GetProperty(occurrenceFieldName).GetValue(c, null));
                 foreach (var grp in countOccurrenceValues)
                 {
