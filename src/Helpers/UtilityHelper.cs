@@ -79,10 +79,10 @@ namespace Bratevik.WebApi.Helpers
             if (!string.IsNullOrEmpty(occurrenceFieldName))
             {
                 var propInfo = typeof(CreativeOccurrenceMetaData).GetProperty(occurrenceFieldName) ?? throw new ArgumentException("Unknown occurrence field " + occurrenceFieldName, nameof(occurrenceFieldName));
-                var countOccurrenceValues = data.SelectMany(x => x.CreativeOccurrences).GroupBy(c => c.GetType().GetProperty(occurrenceFieldName).GetValue(c, null));
+                var countOccurrenceValues = data.SelectMany(x => x.CreativeOccurrences).GroupBy(c => propInfo.GetValue(c, null));
                 foreach (var grp in countOccurrenceValues)
                 {
-                    var toExportData = data.SelectMany(x => x.CreativeOccurrences).Where(x => Equals(x.GetType().GetProperty(occurrenceFieldName).GetValue(x, null), grp.Key));
+                    var toExportData = data.SelectMany(x => x.CreativeOccurrences).Where(x => Equals(propInfo.GetValue(x, null), grp.Key));
                     var dataTable = CreateDataTable(toExportData);
                     var indFileName = "occResult" + grp.Key;
                     ConvertDtToCsv(dataTable, indFileName);
